@@ -1,0 +1,10 @@
+public enum TargetPriority
+{
+  /// <summary>
+  /// Lower numbers mean higher priority.
+  /// </summary>
+  Primary = 0,      // Highest priority
+  Secondary = 1,
+  Tertiary = 2,
+  Quaternary = 3    // Lowest priority
+}
