@@ -26,6 +26,7 @@ public class AudioToggleButton : ToggleButton
 	{
 		TargetVolume = (Enabled) ? (OriginalVolume) : (0.0f);
 		PlayerPrefs.SetInt( "AudioEnabled", (Enabled) ? (1) : (0) );
+		PlayerPrefs.SetFloat( "AudioVolume", OriginalVolume );
 		PlayerPrefs.Save();
         
     }

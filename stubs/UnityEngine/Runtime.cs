@@ -71,6 +71,8 @@ namespace UnityEngine
 
         public static void SetInt(string key, int value) { All[key] = value.ToString(CultureInfo.InvariantCulture); }
 
+        public static void SetFloat(string key, float value) { All[key] = value.ToString("R", CultureInfo.InvariantCulture); }
+
         public static void Save() { File.WriteAllLines(FilePath, All.Select(p => p.Key + "=" + p.Value)); }
     }
 
