@@ -233,10 +233,10 @@ namespace UnityEngine
         public bool autoBraking { get; set; } = true;
         public float baseOffset { get; set; }
         [NonSerialized] private Vector3 _destination, _velocity;
-        [NonSerialized] private bool _hasPath, _stopped, _manual;
+        [NonSerialized] private bool _hasPath, _pending, _stopped, _manual;
 
         public Vector3 destination { get { return _destination; } }
-        public bool pathPending { get { return false; } }
+        public bool pathPending { get { return _pending; } }
         public bool hasPath { get { return _hasPath; } }
         public float remainingDistance { get { return _hasPath ? Vector3.Distance(transform.position, _destination) : 0f; } }
 
@@ -251,7 +251,7 @@ namespace UnityEngine
         {
             if (!isActiveAndEnabled) return false;
             _destination = target;
-            _hasPath = true;
+            _pending = true;
             return true;
         }
 
@@ -261,12 +261,15 @@ namespace UnityEngine
             return true;
         }
 
-        public void ResetPath() { _hasPath = false; }
+        public void ResetPath() { _hasPath = _pending = false; }
         public void Stop() { _stopped = true; _velocity = Vector3.zero; }
         public void Resume() { _stopped = false; }
 
+        // A path asked for in Update is pending until the agent's own update that frame, as in Unity.
         internal override void EngineUpdate()
         {
+            if (_pending) _hasPath = true;
+            _pending = false;
             var to = _destination - transform.position;
             if (_manual || !_hasPath || _stopped)
             {
