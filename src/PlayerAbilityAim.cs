@@ -2,7 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// An ability aimed while its sticker is dragged: Activate shows the cursor, which follows the
-/// pointer where it meets the ground; letting go of the sticker fires at the cursor.
+/// pointer where it meets the ground, and the character turns toward it; letting go of the
+/// sticker fires at the cursor.
 /// </summary>
 public class PlayerAbilityAim : PlayerAbility {
     [Header("Aiming")]
@@ -50,6 +51,7 @@ public class PlayerAbilityAim : PlayerAbility {
             if (new Plane(Vector3.up, transform.position).Raycast(ray, out distance)) {
                 _cursor.transform.position = ray.GetPoint(distance);
             }
+            RotateTowards(_cursor.transform.position);
         }
     }
 

@@ -45,11 +45,12 @@ namespace UnityEngine
             return LiveObjects().Where(g => g.activeInHierarchy).SelectMany(g => g._components.ToList()).ToList();
         }
 
-        // Reflection lookup of a message on the most derived class that declares it.
+        // Reflection lookup of a message on the most derived class that declares it. The engine's own
+        // classes get none; the stand-ins for outside code (iTween) are scripts and do.
         private static MethodInfo Find(Type type, string name)
         {
             if (Methods.TryGetValue((type, name), out var m)) return m;
-            for (var t = type; t != null && m == null && t.Assembly != typeof(Engine).Assembly; t = t.BaseType)
+            for (var t = type; t != null && m == null && (t.Assembly != typeof(Engine).Assembly || t == typeof(iTween)); t = t.BaseType)
                 m = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
                     .FirstOrDefault(x => x.Name == name && x.GetParameters().Length <= 1);
             return Methods[(type, name)] = m;
