@@ -8,7 +8,7 @@ using Xunit;
 using static UnityEngine.Host;
 using static Xunit.Assert;
 
-public class AbilityTests : GameTest, IDisposable {
+public class AbilityTests : GameTest {
     static readonly Assembly Game = typeof(PlayerAbility).Assembly;
     static readonly Color Off = new Color(1f, 1f, 1f, 0.25f);
     AbilityStickerHolder _holder;
@@ -122,7 +122,7 @@ public class AbilityTests : GameTest, IDisposable {
 
     static float Max(Func<float> f, int frames) => Enumerable.Range(0, frames).Max(_ => { Frame(); return f(); });
 
-    public void Dispose() => DoesNotContain(Log, l => l.StartsWith("Exception") || l.StartsWith("Error"));
+    public override void Dispose() => DoesNotContain(Log, l => l.StartsWith("Exception") || l.StartsWith("Error"));
 
     [Fact]
     public void StickerDragActivatesLocksAndCoolsDown() {

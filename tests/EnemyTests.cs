@@ -58,8 +58,6 @@ public class EnemyTests : GameTest {
         return Asset<AudioClipCollection>(clip, "clips", new[] { AudioClip.Create(clip, 100, 1, 100, false) });
     }
 
-    private static void NoExceptions() { Assert.DoesNotContain(Host.Log, l => l.StartsWith("Exception")); }
-
     [Fact]
     public void AgentFollowsTheBestTargetInRangeAndSightAndConsumesMarkers() {
         Groups();
@@ -102,7 +100,6 @@ public class EnemyTests : GameTest {
         m.ClearTarget(1);
         Host.Run(0.1f);
         Assert.True(m.IsStopped && agent.velocity == Vector3.zero);
-        NoExceptions();
     }
 
     [Fact]
@@ -149,7 +146,6 @@ public class EnemyTests : GameTest {
         w.StopWandering();
         Host.Frame();
         Assert.True(marker == null && !w.IsWandering);
-        NoExceptions();
     }
 
     [Fact]
@@ -179,7 +175,6 @@ public class EnemyTests : GameTest {
         Assert.NotNull(GameObject.Find("Corpse(Clone)"));
         Assert.Equal("DieFX(Clone)", GroupManager.instance.ParticleGroup.GetChild(0).name);
         Assert.Contains("PooledAudioSource plays poof", Host.Log);
-        NoExceptions();
     }
 
     [Fact]
@@ -198,7 +193,6 @@ public class EnemyTests : GameTest {
         mini.transform.position = new Vector3(20f, 0f, 0f);
         Host.Frame();
         Assert.Equal(0, mini.transform.childCount);
-        NoExceptions();
     }
 
     [Fact]
@@ -231,7 +225,6 @@ public class EnemyTests : GameTest {
         Assert.Equal(p.z, t.position.z);
         Host.Run(0.3f);
         Assert.True(bandAid == null && t.position.z > p.z);
-        NoExceptions();
     }
 
     [Fact]
@@ -250,7 +243,6 @@ public class EnemyTests : GameTest {
         Assert.Contains(anim.GetInteger("DanceType"), new[] { (int) DanceType.Rap, (int) DanceType.JPop });
         Host.Run(30f);
         Assert.False(anim.GetBool("Dance"));
-        NoExceptions();
     }
 
     [Fact]
@@ -271,6 +263,5 @@ public class EnemyTests : GameTest {
         Assert.False(music.isPlaying);
         Host.Run(0.04f);
         Assert.True(music == null && ear.transform.childCount == 0);
-        NoExceptions();
     }
 }

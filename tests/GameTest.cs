@@ -7,9 +7,14 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-public abstract class GameTest {
+public abstract class GameTest : IDisposable {
     protected GameTest() {
         Host.Reset(Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N")));
+    }
+
+    /// <summary>Every test also fails when a message or coroutine of the game threw.</summary>
+    public virtual void Dispose() {
+        Assert.DoesNotContain(Host.Log, l => l.StartsWith("Exception"));
     }
 
     protected static T Asset<T>(string name, params object[] fields) where T : ScriptableObject {

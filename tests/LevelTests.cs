@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-public class LevelTests : GameTest, System.IDisposable {
+public class LevelTests : GameTest {
     LevelData[] _levels = { Level(3), Level(4), Level(5) };
     StickerData[] _bob = { Sticker("B1", PrilenorCharacter.Bob), Sticker("B2", PrilenorCharacter.Bob) };
     Sprite[] _icons = { new Sprite(), new Sprite() };
@@ -18,10 +18,6 @@ public class LevelTests : GameTest, System.IDisposable {
     public LevelTests() {
         PlayerSelection.Instance.PlayerOneCharacter = PrilenorCharacter.Bob;
         _bob[0].IsUnlocked = true;
-    }
-
-    public void Dispose() {
-        Assert.DoesNotContain(Host.Log, l => l.StartsWith("Exception"));
     }
 
     AudioClipCollection Clips(string name) {

@@ -6,7 +6,7 @@ using UnityEngine.UI;
 using Xunit;
 using static PrilenorCharacter;
 
-public class MenuTests : GameTest, IDisposable {
+public class MenuTests : GameTest {
     private MainMenuController _menu;
     private Animator _animator;
     private int _entered;
@@ -40,7 +40,6 @@ public class MenuTests : GameTest, IDisposable {
     }
 
     // Each test also fails if an exception was logged.
-    public void Dispose() => Assert.DoesNotContain(Host.Log, l => l.StartsWith("Exception:"));
 
     // Scene 1, the menu; the loading screen state reports no entry, else the menu would come back on it.
     public MenuTests() {

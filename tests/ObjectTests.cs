@@ -7,7 +7,7 @@ using Xunit;
 using static Xunit.Assert;
 using static UnityEngine.Host;
 
-public class ObjectTests : GameTest, System.IDisposable {
+public class ObjectTests : GameTest {
     static T Add<T>(GameObject go, params object[] f) where T : Component {
         T c = null;
         Build(() => c = Set(go.AddComponent<T>(), f));
@@ -27,7 +27,6 @@ public class ObjectTests : GameTest, System.IDisposable {
         return Add<NavMeshMovement>(go, "_agent", go.AddComponent<NavMeshAgent>(), "_animator", go.AddComponent<Animator>());
     }
     static T UI<T>(string n) where T : Component => new GameObject(n, typeof(RectTransform)).AddComponent<T>();
-    public void Dispose() => DoesNotContain(Log, l => l.StartsWith("Exception:"));
 
     static FloorButton Button(string n, float x, params object[] f) {
         var go = Go(n, x);
