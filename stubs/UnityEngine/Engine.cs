@@ -262,9 +262,9 @@ namespace UnityEngine
             return c;
         }
 
-        internal static void StopCoroutines(MonoBehaviour owner, IEnumerator routine)
+        internal static void StopCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
-            foreach (var c in Coroutines.Where(c => c.Owner == owner && (routine == null || c.Routine == routine))) c.Done = true;
+            foreach (var c in Coroutines.Where(c => c.Owner == owner && c.Routine == routine)) c.Done = true;
             Coroutines.RemoveAll(c => c.Done);
         }
 

@@ -61,18 +61,11 @@ public struct Vector3
         return m <= maxDistanceDelta || m == 0 ? target : current + d / m * maxDistanceDelta;
     }
     public static Vector3 Scale(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
-    public static Vector3 Project(Vector3 v, Vector3 onNormal)
-    {
-        float s = Dot(onNormal, onNormal);
-        return s < Mathf.Epsilon ? zero : onNormal * (Dot(v, onNormal) / s);
-    }
-    public static Vector3 ProjectOnPlane(Vector3 v, Vector3 planeNormal) => v - Project(v, planeNormal);
     public static float Angle(Vector3 from, Vector3 to)
     {
         float d = MathF.Sqrt(from.sqrMagnitude * to.sqrMagnitude);
         return d < 1e-15f ? 0 : MathF.Acos(Mathf.Clamp(Dot(from, to) / d, -1, 1)) * Mathf.Rad2Deg;
     }
-    public static Vector3 ClampMagnitude(Vector3 v, float maxLength) => v.sqrMagnitude > maxLength * maxLength ? v.normalized * maxLength : v;
     public static Vector3 Min(Vector3 a, Vector3 b) => new Vector3(Math.Min(a.x, b.x), Math.Min(a.y, b.y), Math.Min(a.z, b.z));
     public static Vector3 Max(Vector3 a, Vector3 b) => new Vector3(Math.Max(a.x, b.x), Math.Max(a.y, b.y), Math.Max(a.z, b.z));
     public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
@@ -107,7 +100,7 @@ public struct Quaternion
             return new Vector3(Wrap(2 * MathF.Atan2(a - b, a + b)), Wrap((s + d) / 2), Wrap((s - d) / 2));
         }
     }
-    static float Wrap(float rad) { float a = Mathf.Repeat(rad * Mathf.Rad2Deg, 360); return a >= 360 ? 0 : a; }
+    static float Wrap(float rad) { float a = (rad * Mathf.Rad2Deg % 360 + 360) % 360; return a >= 360 ? 0 : a; }
     public static Quaternion AngleAxis(float angle, Vector3 axis)
     {
         float m = axis.magnitude, h = angle * Mathf.Deg2Rad * 0.5f;
@@ -123,7 +116,7 @@ public struct Quaternion
         // Yaw and pitch to aim +Z along f, then roll about f to bring +Y nearest to upwards.
         float yaw = MathF.Atan2(f.x, f.z), pitch = MathF.Atan2(-f.y, MathF.Sqrt(f.x * f.x + f.z * f.z));
         Quaternion q = Euler(pitch * Mathf.Rad2Deg, yaw * Mathf.Rad2Deg, 0);
-        Vector3 u0 = q * Vector3.up, u = Vector3.ProjectOnPlane(upwards, f);
+        Vector3 u0 = q * Vector3.up, u = upwards - f * Vector3.Dot(upwards, f);
         float roll = MathF.Atan2(Vector3.Dot(Vector3.Cross(u0, u), f), Vector3.Dot(u0, u));
         return Norm(AngleAxis(roll * Mathf.Rad2Deg, f) * q);
     }
@@ -134,14 +127,9 @@ public struct Quaternion
     }
     public static Quaternion Inverse(Quaternion q) => new Quaternion(-q.x, -q.y, -q.z, q.w);
     public static float Dot(Quaternion a, Quaternion b) => a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
-    public static float Angle(Quaternion a, Quaternion b)
+    public static Quaternion Slerp(Quaternion a, Quaternion b, float t)
     {
-        float d = Math.Min(Math.Abs(Dot(a, b)), 1);
-        return d > 0.999999f ? 0 : MathF.Acos(d) * 2 * Mathf.Rad2Deg;
-    }
-    public static Quaternion Slerp(Quaternion a, Quaternion b, float t) => SlerpUnclamped(a, b, Mathf.Clamp01(t));
-    static Quaternion SlerpUnclamped(Quaternion a, Quaternion b, float t)
-    {
+        t = Mathf.Clamp01(t);
         float d = Dot(a, b), sg = d < 0 ? -1 : 1, wa = 1 - t, wb = t;
         d *= sg;
         if (d < 0.9995f)
@@ -150,19 +138,8 @@ public struct Quaternion
             wa = MathF.Sin((1 - t) * th) / s;
             wb = MathF.Sin(t * th) / s;
         }
-        return Blend(a, b, wa, wb * sg);
-    }
-    static Quaternion Blend(Quaternion a, Quaternion b, float wa, float wb) =>
-        Norm(new Quaternion(a.x * wa + b.x * wb, a.y * wa + b.y * wb, a.z * wa + b.z * wb, a.w * wa + b.w * wb));
-    public static Quaternion Lerp(Quaternion a, Quaternion b, float t)
-    {
-        t = Mathf.Clamp01(t);
-        return Blend(a, b, 1 - t, Dot(a, b) < 0 ? -t : t);
-    }
-    public static Quaternion RotateTowards(Quaternion from, Quaternion to, float maxDegreesDelta)
-    {
-        float angle = Angle(from, to);
-        return angle == 0 ? to : SlerpUnclamped(from, to, Math.Min(1, maxDegreesDelta / angle));
+        wb *= sg;
+        return Norm(new Quaternion(a.x * wa + b.x * wb, a.y * wa + b.y * wb, a.z * wa + b.z * wb, a.w * wa + b.w * wb));
     }
     public static Quaternion operator *(Quaternion a, Quaternion b) => new Quaternion(
         a.w * b.x + a.x * b.w + a.y * b.z - a.z * b.y,
@@ -187,17 +164,11 @@ public struct Color
     public Color(float r, float g, float b, float a) { this.r = r; this.g = g; this.b = b; this.a = a; }
     public Color(float r, float g, float b) : this(r, g, b, 1) { }
     public static Color white => new Color(1, 1, 1);
-    public static Color black => new Color(0, 0, 0);
     public static Color red => new Color(1, 0, 0);
     public static Color green => new Color(0, 1, 0);
     public static Color blue => new Color(0, 0, 1);
-    public static Color yellow => new Color(1, 0.92156863f, 0.015686275f);
-    public static Color clear => new Color(0, 0, 0, 0);
-    public static Color gray => new Color(0.5f, 0.5f, 0.5f);
     public static Color Lerp(Color x, Color y, float t) => x + (y - x) * Mathf.Clamp01(t);
-    public static Color operator *(Color x, Color y) => new Color(x.r * y.r, x.g * y.g, x.b * y.b, x.a * y.a);
     public static Color operator *(Color c, float f) => new Color(c.r * f, c.g * f, c.b * f, c.a * f);
-    public static Color operator *(float f, Color c) => c * f;
     public static Color operator +(Color x, Color y) => new Color(x.r + y.r, x.g + y.g, x.b + y.b, x.a + y.a);
     public static Color operator -(Color x, Color y) => new Color(x.r - y.r, x.g - y.g, x.b - y.b, x.a - y.a);
     public static bool operator ==(Color x, Color y) { Color d = x - y; return d.r * d.r + d.g * d.g + d.b * d.b + d.a * d.a < 1e-10f; }
@@ -218,48 +189,26 @@ public struct Color32
 
 public static class Mathf
 {
-    public const float PI = MathF.PI, Infinity = float.PositiveInfinity, NegativeInfinity = float.NegativeInfinity;
+    public const float PI = MathF.PI, Infinity = float.PositiveInfinity;
     public const float Epsilon = float.Epsilon, Deg2Rad = PI * 2 / 360, Rad2Deg = 360 / (PI * 2);
     public static float Abs(float f) => Math.Abs(f);
-    public static int Abs(int v) => Math.Abs(v);
     public static float Min(float a, float b) => a < b ? a : b;
-    public static int Min(int a, int b) => a < b ? a : b;
     public static float Max(float a, float b) => a > b ? a : b;
     public static int Max(int a, int b) => a > b ? a : b;
     public static float Clamp(float v, float min, float max) => v < min ? min : v > max ? max : v;
     public static int Clamp(int v, int min, int max) => v < min ? min : v > max ? max : v;
     public static float Clamp01(float v) => v < 0 ? 0 : v > 1 ? 1 : v;
     public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
-    public static float LerpUnclamped(float a, float b, float t) => a + (b - a) * t;
-    public static float InverseLerp(float a, float b, float v) => a != b ? Clamp01((v - a) / (b - a)) : 0;
     public static float MoveTowards(float current, float target, float maxDelta) =>
-        Math.Abs(target - current) <= maxDelta ? target : current + Sign(target - current) * maxDelta;
+        Math.Abs(target - current) <= maxDelta ? target : current + MathF.Sign(target - current) * maxDelta;
     public static float Sin(float f) => MathF.Sin(f);
     public static float Cos(float f) => MathF.Cos(f);
     public static float Tan(float f) => MathF.Tan(f);
-    public static float Asin(float f) => MathF.Asin(f);
-    public static float Acos(float f) => MathF.Acos(f);
-    public static float Atan(float f) => MathF.Atan(f);
-    public static float Atan2(float y, float x) => MathF.Atan2(y, x);
-    public static float Sqrt(float f) => MathF.Sqrt(f);
-    public static float Pow(float f, float p) => MathF.Pow(f, p);
-    public static float Exp(float p) => MathF.Exp(p);
-    public static float Log(float f) => MathF.Log(f);
-    public static float Floor(float f) => MathF.Floor(f);
-    public static float Ceil(float f) => MathF.Ceiling(f);
-    public static float Round(float f) => MathF.Round(f);
     public static int FloorToInt(float f) => (int)MathF.Floor(f);
-    public static int CeilToInt(float f) => (int)MathF.Ceiling(f);
     public static int RoundToInt(float f) => (int)MathF.Round(f);
-    public static float Sign(float f) => f >= 0 ? 1 : -1;
     public static bool Approximately(float a, float b) =>
         Math.Abs(b - a) < Math.Max(1e-6f * Math.Max(Math.Abs(a), Math.Abs(b)), Epsilon * 8);
-    public static float Repeat(float t, float length) => Clamp(t - Floor(t / length) * length, 0, length);
-    public static float PingPong(float t, float length) => length - Math.Abs(Repeat(t, length * 2) - length);
-    public static float DeltaAngle(float current, float target) { float d = Repeat(target - current, 360); return d > 180 ? d - 360 : d; }
-    public static float LerpAngle(float a, float b, float t) => a + DeltaAngle(a, b) * Clamp01(t);
     internal static string Fmt(string f, params object[] a) => string.Format(CultureInfo.InvariantCulture, f, a);
-    public static float SmoothStep(float from, float to, float t) { t = Clamp01(t); t = t * t * (3 - 2 * t); return to * t + from * (1 - t); }
 }
 
 public static class Random
@@ -278,27 +227,17 @@ public static class Random
             return new Vector3(r * MathF.Cos(t), r * MathF.Sin(t), z);
         }
     }
-    public static Vector3 insideUnitSphere => onUnitSphere * MathF.Cbrt(value);
-    public static Vector2 insideUnitCircle { get { float t = value * 2 * Mathf.PI, r = MathF.Sqrt(value); return new Vector2(r * MathF.Cos(t), r * MathF.Sin(t)); } }
-    public static Quaternion rotation
-    {
-        get
-        {
-            float u = value, s = value * 2 * Mathf.PI, t = value * 2 * Mathf.PI, a = MathF.Sqrt(1 - u), b = MathF.Sqrt(u);
-            return new Quaternion(a * MathF.Sin(s), a * MathF.Cos(s), b * MathF.Sin(t), b * MathF.Cos(t));
-        }
-    }
 }
 
 public struct Bounds
 {
     Vector3 m_Center, m_Extents;
     public Bounds(Vector3 center, Vector3 size) { m_Center = center; m_Extents = size * 0.5f; }
-    public Vector3 center { get => m_Center; set => m_Center = value; }
-    public Vector3 size { get => m_Extents * 2; set => m_Extents = value * 0.5f; }
-    public Vector3 extents { get => m_Extents; set => m_Extents = value; }
-    public Vector3 min { get => m_Center - m_Extents; set => SetMinMax(value, max); }
-    public Vector3 max { get => m_Center + m_Extents; set => SetMinMax(min, value); }
+    public Vector3 center => m_Center;
+    public Vector3 size => m_Extents * 2;
+    public Vector3 extents => m_Extents;
+    public Vector3 min => m_Center - m_Extents;
+    public Vector3 max => m_Center + m_Extents;
     void SetMinMax(Vector3 lo, Vector3 hi) { m_Extents = (hi - lo) * 0.5f; m_Center = lo + m_Extents; }
     public bool Contains(Vector3 p) => Math.Abs(p.x - m_Center.x) <= m_Extents.x && Math.Abs(p.y - m_Center.y) <= m_Extents.y && Math.Abs(p.z - m_Center.z) <= m_Extents.z;
     public Vector3 ClosestPoint(Vector3 p) => Vector3.Min(Vector3.Max(p, min), max);
@@ -309,9 +248,7 @@ public struct Bounds
         return a.x <= d.x && b.x >= c.x && a.y <= d.y && b.y >= c.y && a.z <= d.z && b.z >= c.z;
     }
     public void Encapsulate(Vector3 p) => SetMinMax(Vector3.Min(min, p), Vector3.Max(max, p));
-    public void Encapsulate(Bounds b) { Encapsulate(b.min); Encapsulate(b.max); }
     public void Expand(float amount) => m_Extents += new Vector3(amount, amount, amount) * 0.5f;
-    public bool IntersectRay(Ray ray) => IntersectRay(ray, out _);
     public bool IntersectRay(Ray ray, out float distance)
     {
         // Slab test: clip the ray's parameter range against each axis pair of planes.
@@ -336,8 +273,8 @@ public struct Ray
 {
     Vector3 m_Origin, m_Direction;
     public Ray(Vector3 origin, Vector3 direction) { m_Origin = origin; m_Direction = direction.normalized; }
-    public Vector3 origin { get => m_Origin; set => m_Origin = value; }
-    public Vector3 direction { get => m_Direction; set => m_Direction = value.normalized; }
+    public Vector3 origin => m_Origin;
+    public Vector3 direction => m_Direction;
     public Vector3 GetPoint(float distance) => m_Origin + m_Direction * distance;
 }
 
@@ -346,9 +283,6 @@ public struct Plane
     Vector3 m_Normal;
     float m_Distance;
     public Plane(Vector3 inNormal, Vector3 inPoint) { m_Normal = inNormal.normalized; m_Distance = -Vector3.Dot(m_Normal, inPoint); }
-    public Vector3 normal { get => m_Normal; set => m_Normal = value; }
-    public float distance { get => m_Distance; set => m_Distance = value; }
-    public float GetDistanceToPoint(Vector3 p) => Vector3.Dot(m_Normal, p) + m_Distance;
     public bool Raycast(Ray ray, out float enter)
     {
         float vdot = Vector3.Dot(ray.direction, m_Normal), ndot = -Vector3.Dot(ray.origin, m_Normal) - m_Distance;

@@ -12,18 +12,14 @@ namespace UnityEngine
 
     public class Object
     {
-        private static int _nextId;
         [NonSerialized] internal bool _destroyed;
         [NonSerialized] private string _name = "";
-        [NonSerialized] private readonly int _id = ++_nextId;
 
         public string name
         {
             get { return this is Component c && !ReferenceEquals(c._go, null) ? c._go.name : _name; }
             set { if (this is Component c && !ReferenceEquals(c._go, null)) c._go.name = value; else _name = value; }
         }
-
-        public int GetInstanceID() { return _id; }
 
         public override string ToString() { return name + " (" + GetType().Name + ")"; }
 
@@ -41,7 +37,7 @@ namespace UnityEngine
 
         public override bool Equals(object other) { return other is Object o ? this == o : other == null && _destroyed; }
 
-        public override int GetHashCode() { return _id; }
+        public override int GetHashCode() { return base.GetHashCode(); }
 
         public static Object Instantiate(Object original) { return Engine.Clone(original, null, null); }
 
@@ -105,8 +101,6 @@ namespace UnityEngine
             if (!Engine.IsLive(this) || was == activeInHierarchy) return;
             if (value) Engine.Awaken(this); else Engine.Deactivate(this);
         }
-
-        public bool CompareTag(string t) { return tag == t; }
 
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 
@@ -226,8 +220,7 @@ namespace UnityEngine
         [NonSerialized] internal bool _started;
 
         public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
-        public void StopCoroutine(IEnumerator routine) { Engine.StopCoroutines(this, routine); }
-        public void StopAllCoroutines() { Engine.StopCoroutines(this, null); }
+        public void StopCoroutine(IEnumerator routine) { Engine.StopCoroutine(this, routine); }
         public void Invoke(string methodName, float time) { Engine.Invoke(this, methodName, time); }
         public void CancelInvoke() { Engine.CancelInvoke(this, null); }
         public void CancelInvoke(string methodName) { Engine.CancelInvoke(this, methodName); }
@@ -274,14 +267,12 @@ namespace UnityEngine
 
     public sealed class HeaderAttribute : PropertyAttribute
     {
-        public readonly string header;
-        public HeaderAttribute(string header) { this.header = header; }
+        public HeaderAttribute(string header) { }
     }
 
     public sealed class RangeAttribute : PropertyAttribute
     {
-        public readonly float min, max;
-        public RangeAttribute(float min, float max) { this.min = min; this.max = max; }
+        public RangeAttribute(float min, float max) { }
     }
 
     [AttributeUsage(AttributeTargets.Class)]
@@ -293,8 +284,7 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class RequireComponent : Attribute
     {
-        public Type m_Type0;
-        public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
+        public RequireComponent(Type requiredComponent) { }
     }
 
     [AttributeUsage(AttributeTargets.Class)]

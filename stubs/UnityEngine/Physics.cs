@@ -73,9 +73,7 @@ namespace UnityEngine
 
     public class Rigidbody : Component
     {
-        public float mass { get; set; } = 1f;
         public bool useGravity { get; set; } = true;
-        public bool isKinematic { get; set; }
         public Vector3 velocity { get; set; }
         [NonSerialized] private Vector3 _acceleration;
 
@@ -83,9 +81,8 @@ namespace UnityEngine
 
         public void AddForce(Vector3 force, ForceMode mode)
         {
-            if (mode == ForceMode.Force) _acceleration += force / mass;
-            else if (mode == ForceMode.Acceleration) _acceleration += force;
-            else velocity += mode == ForceMode.Impulse ? force / mass : force;
+            if (mode == ForceMode.Force || mode == ForceMode.Acceleration) _acceleration += force;
+            else velocity += force;
         }
 
         public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius)
@@ -95,15 +92,12 @@ namespace UnityEngine
             AddForce((away == Vector3.zero ? Vector3.up : away.normalized) * explosionForce * (1f - away.magnitude / explosionRadius));
         }
 
-        public bool IsSleeping() { return isKinematic || (!useGravity && velocity == Vector3.zero && _acceleration == Vector3.zero); }
+        public bool IsSleeping() { return !useGravity && velocity == Vector3.zero && _acceleration == Vector3.zero; }
 
         internal override void EngineFixedUpdate()
         {
-            if (!isKinematic)
-            {
-                velocity += (_acceleration + (useGravity ? Physics.gravity : Vector3.zero)) * Time.deltaTime;
-                transform.position += velocity * Time.deltaTime;
-            }
+            velocity += (_acceleration + (useGravity ? Physics.gravity : Vector3.zero)) * Time.deltaTime;
+            transform.position += velocity * Time.deltaTime;
             _acceleration = Vector3.zero;
         }
     }
