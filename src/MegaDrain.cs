@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// Lets an enemy drain the nearest mini in range that can still be drained. It lets go when the
-/// mini leaves range, when the drain is interrupted or complete, and when it is disabled.
+/// mini leaves range or is gone, when the drain is interrupted or complete, and when it is disabled.
 /// </summary>
 public class MegaDrain : MonoBehaviour {
     [SerializeField] private Animator _animator;
@@ -10,6 +10,7 @@ public class MegaDrain : MonoBehaviour {
     private DrainableObject _target;
 
     private void Update() {
+        if (_target == null && !ReferenceEquals(_target, null)) Release();
         if (_target != null) {
             if (Vector3.Distance(transform.position, _target.transform.position) > _target.DrainRange) {
                 _target.StopDrain(this);

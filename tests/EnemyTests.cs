@@ -39,17 +39,18 @@ public class EnemyTests : GameTest {
         return Set(Add<DrainableObject>(go, "_movement", Walker(go), "_animator", go.GetComponent<Animator>(), "_drainParticleFX", go.AddComponent<ParticleSystem>()), fields);
     }
 
-    // A level with two minis (so one may die) and drainers beside the first.
+    // A level with two minis (so one may die) and drainers beside the first, made after it.
     private static DrainableObject DrainScene(MegaDrain[] enemies, params object[] fields) {
         Groups();
         new GameObject("Audio").AddComponent<AudioManager>();
         new GameObject("Score").AddComponent<PlayerScore>();
         Mini("Other", 50f);
+        var mini = Mini("Mini", 0f, fields);
         for (int i = 0; i < enemies.Length; i++) {
             var go = Obj("E" + i, i % 2 == 0 ? 1f + i : -1f - i, 0f, "Enemy");
             enemies[i] = Add<MegaDrain>(go, "_animator", go.AddComponent<Animator>());
         }
-        return Mini("Mini", 0f, fields);
+        return mini;
     }
 
     private static bool Draining(Component c) { return c.GetComponent<Animator>().GetBool("Draining"); }
@@ -167,7 +168,9 @@ public class EnemyTests : GameTest {
         Assert.False(anim.GetBool("Drained") || fx.isPlaying || !move.enabled);
         Host.Run(3f);
         mini.DrainImmunity = false;
-        Host.Run(4.8f);
+        // One drainer left, so the dying mini, still there until the frame's end, can be taken again.
+        enemies[1].enabled = enemies[2].enabled = false;
+        Host.Run(9.8f);
         Assert.Equal(2, Host.Log.Count(l => l == "Mini plays one shot slurp"));
         Host.Run(0.4f);
         Assert.True(mini == null);
