@@ -1,11 +1,12 @@
 using System;
 using UnityEngine;
+using UnityEngine.EventSystems;
 
 /// <summary>
 /// Runs a level: spawns the selected character's player, hands its two abilities to the ability
 /// stickers (a locked sticker disables its ability) and turns clicks into orders: a click on an
-/// IClickableObject goes to it, a click on the ground sends the player there. Paused stops the
-/// level's time.
+/// IClickableObject goes to it, a click on the ground sends the player there, a press on the UI is
+/// left to the event system. Paused stops the level's time.
 /// </summary>
 public class LevelController : MonoBehaviour {
     public static LevelController instance;
@@ -44,7 +45,7 @@ public class LevelController : MonoBehaviour {
     }
 
     private void Update() {
-        if (_paused || !Input.GetMouseButtonDown(0)) {
+        if (_paused || !Input.GetMouseButtonDown(0) || EventSystem.current.IsPointerOverGameObject()) {
             return;
         }
         RaycastHit hit;

@@ -80,7 +80,7 @@ public class LevelTests : GameTest {
         _pause = new GameObject("Pause", typeof(PauseMenu));
         _pause.SetActive(false);
 
-        var canvas = new GameObject("Canvas", typeof(RectTransform), typeof(Canvas));
+        var canvas = new GameObject("Canvas", typeof(RectTransform), typeof(Canvas), typeof(UnityEngine.EventSystems.EventSystem));
         var holder = Ui<AbilityStickerHolder>(canvas.transform);
         _stickers = new AbilityStickerDrag[2];
         for (int i = 0; i < 2; i++) {
@@ -111,8 +111,8 @@ public class LevelTests : GameTest {
         Host.Frame();
     }
 
-    void Click(Vector3 world) {
-        Host.Point(Host.ScreenPoint(world), 0);
+    void Click(Vector3 world, GameObject ui = null) {
+        Host.Point(Host.ScreenPoint(world), 0, ui);
         Host.Run(2);
     }
 
@@ -134,6 +134,8 @@ public class LevelTests : GameTest {
         Assert.Equal(new[] { false, true }, player.GetComponents<PlayerAbility>().Select(a => a.IsDisabled));
         Assert.Equal(_icons, _stickers.Select(s => s.GetComponentInChildren<Image>().sprite));
 
+        Click(new Vector3(-4, 0, 4), _stickers[0].gameObject);
+        Assert.Equal(Vector3.left * 2, player.transform.position);
         Click(new Vector3(4, 0.5f, 0));
         Assert.Contains("Box plays push", Host.Log);
         Click(new Vector3(-4, 0, 4));

@@ -32,7 +32,14 @@ namespace UnityEngine.EventSystems
         public virtual bool IsActive() { return isActiveAndEnabled; }
     }
 
-    public class EventSystem : UIBehaviour { }
+    public class EventSystem : UIBehaviour
+    {
+        /// <summary>The scene's enabled event system, if any.</summary>
+        public static EventSystem current { get { return System.Array.Find(FindObjectsOfType<EventSystem>(), e => e.enabled); } }
+
+        /// <summary>True while the pointer is on the live UI object that the host gave it to (Host.Point).</summary>
+        public bool IsPointerOverGameObject() { return Host.PointerUi != null && Host.PointerUi.activeInHierarchy; }
+    }
 
     public class BaseEventData
     {
