@@ -118,7 +118,7 @@ public class ElijahAbilityTumble : PlayerAbilityAim {
 		// Halving and negating the speed makes the character rebound: a run at 25 becomes -12.5.
 		_speed = -_speed/2f;
 		Invoke ("GetUp",1f);
-		Collider[] cols = Physics.OverlapSphere(transform.TransformPoint(transform.forward),_impactRadius);
+		Collider[] cols = Physics.OverlapSphere(transform.TransformPoint(_impactPosition),_impactRadius);
 		Debug.Log("Cols: "+cols.Length);
         foreach (Collider col in cols)
         {

@@ -5,7 +5,7 @@ using UnityEngine;
 /// Moves a NavMeshAgent toward the first usable target in a per-priority slot array, scaling speed
 /// and keeping the animator and footsteps in step with the agent's velocity.
 /// </summary>
-public class NavMeshMovement : MonoBehaviour {
+public class NavMeshMovement : MonoBehaviour, IWhippable {
 
     [Header("Required Components")]
     [SerializeField] private NavMeshAgent _agent;
@@ -67,6 +67,13 @@ public class NavMeshMovement : MonoBehaviour {
 
     public bool IsStopped {
         get { return _agentStopped; }
+    }
+
+    /// <summary>
+    /// The whip's tip touched this enemy or mini: it is pulled along with the tip, at its own height.
+    /// </summary>
+    public void OnWhip(Vector3 position) {
+        transform.position = position.ReplaceY(transform.position.y);
     }
 
     private void Awake() {

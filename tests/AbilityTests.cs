@@ -202,12 +202,12 @@ public class AbilityTests : GameTest {
     }
 
     [Fact]
-    public void MustacheReachesTheCursorAndRewindsOnASolidHit() {
+    public void MustacheReachesTheCursorRewindsOnASolidHitAndPullsAnEnemy() {
         var a = Setup<BandidoAbilityMustachePull>();
         var root = Child(_pl, "Root");
         root.transform.localScale = Vector3.one * 2.5f;
         var tip = Child(root, "Tip").transform;
-        Set(a, "_whipRoot", root.transform, "_whipTip", tip, "_whipCheckLayerMask", 1 << 10);
+        Set(a, "_whipRoot", root.transform, "_whipTip", tip, "_whipCheckLayerMask", 3 << 9);
         Fire(0f, 16f);
         InRange(Max(() => tip.position.z, 15), 15f, 16.1f);
         True(Cooling);
@@ -217,6 +217,12 @@ public class AbilityTests : GameTest {
         Fire(0f, 16f);
         InRange(Max(() => tip.position.z, 10), 5f, 9f);
         True(c == null && Cooling);
+
+        Run(1.1f);
+        var e = Enemy(9f, 0f);
+        Fire(9f, 0f);
+        Run(0.5f);
+        True(P(e).x < 8f);
     }
 
     [Fact]
@@ -278,7 +284,7 @@ public class AbilityTests : GameTest {
     [Fact]
     public void TumbleRunsAndTripsNearTheCursorOrBonks() {
         Set(Setup<ElijahAbilityTumble>(), "_enemyCheckLayerMask", 1 << 9, "_hitCheckLayerMask", 1 << 10);
-        GameObject e = Enemy(1.5f, 7f), c = Crate(0f, 30f);
+        GameObject e = Enemy(1.5f, 7f), c = Crate(0f, -3f);
         Fire(0f, 15f);
         Run(1f);
         True(Anim.GetBool("TumbleFall"));
@@ -288,10 +294,10 @@ public class AbilityTests : GameTest {
         True(Cooling);
 
         Run(1f);
-        Fire(0f, 40f);
+        Fire(0f, -40f);
         Run(1f);
         True(Anim.GetBool("TumbleCollision") && c == null);
-        True(Pos.z < 27f);
+        True(Pos.z > 0f);
         Run(1f);
         True(Cooling);
     }
