@@ -2,24 +2,28 @@ using UnityEngine;
 
 /// <summary>
 /// A lever that flips between powered and unpowered each time it is toggled; Reset puts it back in
-/// its start state.
+/// its start state. It holds whether it is flipped from its start state, so an impulse that comes
+/// before it wakes is kept. One blow flips it once: a Toggle within _toggleInterval of the previous
+/// Toggle call is ignored, so hits that keep coming flip it once; an Impulse flips it at once.
 /// </summary>
 public class LeverSwitch : Switchable {
     [SerializeField] private Renderer _renderer;
     [SerializeField] private SwitchState _startState;
+    [SerializeField] private float _toggleInterval = 0.5f;
 
-    private SwitchState _state;
-
-    private void Awake() {
-        _state = _startState;
-    }
+    private bool _flipped;
+    private float _lastToggleTime = float.NegativeInfinity;
 
     public void Toggle() {
-        _state = _state == SwitchState.Powered ? SwitchState.Unpowered : SwitchState.Powered;
+        bool sameBlow = Time.time - _lastToggleTime < _toggleInterval;
+        _lastToggleTime = Time.time;
+        if (!sameBlow) {
+            _flipped = !_flipped;
+        }
     }
 
     public override bool IsPowered() {
-        return _state == SwitchState.Powered;
+        return (_startState == SwitchState.Powered) != _flipped;
     }
 
     public override void Colorize(Color c) {
@@ -27,10 +31,10 @@ public class LeverSwitch : Switchable {
     }
 
     public override void Reset() {
-        _state = _startState;
+        _flipped = false;
     }
 
     public override void Impulse() {
-        Toggle();
+        _flipped = !_flipped;
     }
 }

@@ -61,7 +61,13 @@ public class ObjectTests : GameTest {
         Equal(Color.red, Tint(button));
 
         var timed = Button("Timed", 20, "_pressedDuration", 1f);
-        var stay = Button("Stay", 30, "_stayPressed", true, "_startsPressed", true);
+        FloorButton stay = null;
+        LeverSwitch late = null;
+        Build(() => {
+            stay = Button("Stay", 30, "_stayPressed", true, "_startsPressed", true);
+            Set(stay, "_toggleOnPress", new Switchable[] { late = Set(C<LeverSwitch>("Late"), "_startState", SwitchState.Unpowered) });
+        });
+        True(late.IsPowered());
         mini.transform.position = V(20);
         Frame();
         mini.transform.position = V(25);
@@ -84,27 +90,38 @@ public class ObjectTests : GameTest {
     static int Shut(Door d) => new[] { d.GetComponent<Animator>().GetBool("Closed"), d.GetComponent<Collider>().enabled, d.GetComponent<NavMeshObstacle>().enabled }.Count(b => b);
 
     [Fact]
-    public void HitOrWhipFlipsTheLeverThatMovesItsDoorsAndADoorCrushesABox() {
+    public void HitOrWhipFlipsTheLeverOnceABlowThatMovesItsDoorsAlsoThroughPowerNodesAndADoorCrushesABox() {
         var lever = Add<LeverSwitch>(Go("Lever"), "_startState", SwitchState.Unpowered);
         Add<HittableSwitch>(lever.gameObject, "_leverSwitch", lever);
         Door open = MakeDoor(5, lever, Door.DoorState.Open), shut = MakeDoor(10, lever, Door.DoorState.Closed);
+        var other = Add<LeverSwitch>(Go("Other"), "_startState", SwitchState.Unpowered);
+        var nodes = new[] { SwitchPowerNodeMode.All, SwitchPowerNodeMode.None }.Select(m => Add<PowerNode>(Go("Node"), "_nodes", new Switchable[] { lever, other }, "_mode", m)).ToArray();
+        Door all = MakeDoor(15, nodes[0], Door.DoorState.Closed), none = MakeDoor(20, nodes[1], Door.DoorState.Closed);
         var fx = Prefab("Splinters");
         var boxes = new[] { 5.5f, 10.5f }.Select((x, i) => {
             var b = Box("Box", x);
             return Add<PushableObject>(b.gameObject, "_collider", b, "_audioSource", b.gameObject.AddComponent<AudioSource>(), "_DoorsDestroyBox", i == 0, "_BoxDestroyedFx", fx);
         }).ToArray();
         Frame();
-        Equal((0, 3), (Shut(open), Shut(shut)));
+        Equal((0, 3, 3, 0), (Shut(open), Shut(shut), Shut(all), Shut(none)));
 
+        // One blow that hits twice flips the lever once.
         lever.SendMessage("OnHit");
-        Run(0.2f);
-        Equal((3, 0), (Shut(open), Shut(shut)));
+        lever.SendMessage("OnHit");
+        Run(0.6f);
+        Equal((3, 0, 3, 3), (Shut(open), Shut(shut), Shut(all), Shut(none)));
         True(boxes[0] == null && boxes[1] != null);
         Contains(Object.FindObjectsOfType<Transform>(), t => t.name == "Splinters(Clone)");
+        other.Impulse();
+        Frame();
+        Equal((0, 3), (Shut(all), Shut(none)));
 
         lever.SendMessage("OnWhip", Vector3.zero);
         Frame();
-        Equal((0, 3), (Shut(open), Shut(shut)));
+        Equal((0, 3, 3, 3), (Shut(open), Shut(shut), Shut(all), Shut(none)));
+        nodes[0].Reset();
+        Frame();
+        Equal((3, 0), (Shut(all), Shut(none)));
     }
 
     [Fact]
