@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 
 /// <summary>
@@ -10,7 +9,12 @@ public class PowerNode : Switchable {
     [SerializeField] private SwitchPowerNodeMode _mode;
 
     public override bool IsPowered() {
-        int powered = Array.FindAll(_nodes, n => n.IsPowered()).Length;
+        int powered = 0;
+        foreach (Switchable node in _nodes) {
+            if (node.IsPowered()) {
+                powered++;
+            }
+        }
         switch (_mode) {
             case SwitchPowerNodeMode.None:
                 return powered == 0;
