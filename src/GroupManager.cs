@@ -97,8 +97,10 @@ public class GroupManager : MonoBehaviour {
             Transform parent_ = CreateGroup(groupType.ToString(), _groupContainer);
             _groupParentDictionary[groupType] = parent_;
         }
-        // The transform is reparented even when the call returns early below, including on Remove.
-        t.parent = _groupParentDictionary[groupType];
+        // An added transform with no parent goes under the group's container; a custom parent is kept.
+        if (g == GroupAction.Add && t.parent == null) {
+            t.parent = _groupParentDictionary[groupType];
+        }
         if (g == GroupAction.Add && !_groupListDictionary[groupType].Contains(t)) {
             _groupListDictionary[groupType].Add(t);
         } else if (g == GroupAction.Remove && _groupListDictionary[groupType].Contains(t)) {

@@ -112,7 +112,7 @@ public class NavMeshMovement : MonoBehaviour, IWhippable {
             // Both the path distance and the straight-line distance must be under
             // stoppingDistance, so a short path to a point across a wall does not count as
             // arrival.
-            if (_agent.hasPath && _agent.remainingDistance < _agent.stoppingDistance &&
+            if (_currentTarget != null && _agent.hasPath && _agent.remainingDistance < _agent.stoppingDistance &&
                 Vector3.Distance(transform.position, _currentTarget.position) < _agent.stoppingDistance) { //prioritize stopping if we are close anyway
                 ReachedTarget();
             }

@@ -176,9 +176,9 @@ public class PushableObject : MonoBehaviour, IClickableObject {
 		for(int i = 0; i < _pushPoints.Length; i++){
 			PushPoint pushCoord = _pushPoints[i];
 			float distance = (transform.TransformPoint(pushCoord.anchorPosition) - pos).sqrMagnitude;
-			// Picks the closest anchor not covered by the position check mask; null when all are
-			// blocked or none exist.
-			if(distance < minDistance && !IsPositionBlocked(pushCoord.anchorPosition)){
+			// Picks the closest enabled anchor not covered by the position check mask; null when all
+			// are disabled or blocked or none exist.
+			if(distance < minDistance && pushCoord.enabled && !IsPositionBlocked(pushCoord.anchorPosition)){
 				minDistance = distance;
 				result = pushCoord;
 			}

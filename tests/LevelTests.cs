@@ -157,6 +157,11 @@ public class LevelTests : GameTest {
         Assert.Equal("Player", minis[0].parent.name);
         Lose(minis[1].gameObject);
         Assert.Equal("Mini:3 Mini:2 Player:1 Mini:1 ", seen);
+
+        var holder = new GameObject("Holder").transform;
+        minis[0].parent = holder;
+        minis[0].GetComponent<GroupObject>().SetGroup(GroupType.Mini);
+        Assert.Same(holder, minis[0].parent);
     }
 
     [Fact]

@@ -160,7 +160,7 @@ public class ObjectTests : GameTest {
         var player = Walker("Player", -3, -4);
         Add<PlayerPush>(player.gameObject, "_movement", player, "_navTargetSettings", Asset<NavTargetSettings>("Walk"));
         var b = Box("Box", 0);
-        var box = Add<PushableObject>(b.gameObject, "_pushPoints", new[] { Anchor(0, -1.5f), Anchor(-1.5f, 0) }, "_collider", b,
+        var box = Add<PushableObject>(b.gameObject, "_pushPoints", new[] { Anchor(0, -1.5f), Anchor(-1.5f, 0), new PushableObject.PushPoint { anchorPosition = V(-2, -2) } }, "_collider", b,
             "_positionCheckLayerMask", 1 << 9, "_pushCheckLayerMask", 1 << 9, "_moveSmooth", 5f,
             "_audioSource", b.gameObject.AddComponent<AudioSource>(), "_audioClips", Asset<AudioClipCollection>("Scrape", "clips", new[] { Clip("scrape") }));
         Box("Crate", 0, -1.5f, 9);
