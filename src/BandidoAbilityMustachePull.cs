@@ -90,9 +90,9 @@ public class BandidoAbilityMustachePull : PlayerAbilityAim
 					foreach(Collider col in _collisions)
 					{
 						col.SendMessage("OnWhip", _whipTip.position, SendMessageOptions.DontRequireReceiver);
-						// Only the last collider decides; enemies and minis are pulled without
-						// stopping the whip, anything else stops it.
-						_collided = (col.tag != "Mini" && col.tag != "Enemy");
+						// Enemies and minis are pulled without stopping the whip; any other
+						// collider stops it.
+						_collided |= (col.tag != "Mini" && col.tag != "Enemy");
 					}
 				}
 			}

@@ -142,7 +142,7 @@ public class BobAbilityBeardnado : PlayerAbility {
 		// Both ends are set to height 0.5 so the ray runs level, just above the ground.
 		from.y = 0.5f;
 		to.y = 0.5f;
-		return !Physics.Raycast(from,(to-from).normalized,_spread*2.0f);
+		return !Physics.Raycast(from,(to-from).normalized,Vector3.Distance(from,to));
 	}
 
 	private void PlayAudio(AudioClipCollection clipCollection, bool loop){

@@ -29,8 +29,8 @@ public class BreakablePiece : MonoBehaviour {
 		            "easetype", _scaleEaseType));
 	}
 	
-	// Update is called once per frame
-	void Update () {
+	// Forces are added per physics step, so the fall does not depend on the frame rate
+	void FixedUpdate () {
 		if (!_rigidbody.IsSleeping()){
 			// Adds ten times gravity on top of the normal gravity while awake, so debris falls
 			// fast; sleeping bodies get no force and stay asleep.

@@ -77,11 +77,11 @@ public class Door : MonoBehaviour {
 	
 	void OnDrawGizmos(){
 		
-		// At edit time the icon comes from _startState, with Closed mapped to the open icon, so
-		// the icon and the _doorState mapping used in play mode do not line up.
-		bool drawOpenIcon = _startState == DoorState.Closed;
+		// At edit time the icon comes from _startState; in play mode from _doorState, where true
+		// means closed.
+		bool drawOpenIcon = _startState == DoorState.Open;
 		
-		Gizmos.DrawIcon(transform.TransformPoint(new Vector3(0, 2f, 0)), "Interactives/" + ((Application.isPlaying ? _doorState : drawOpenIcon) ? "Door_Open.png" : "Door_Closed.png"), true);
+		Gizmos.DrawIcon(transform.TransformPoint(new Vector3(0, 2f, 0)), "Interactives/" + ((Application.isPlaying ? !_doorState : drawOpenIcon) ? "Door_Open.png" : "Door_Closed.png"), true);
 		
 		if (_powerSource != null){
 			Gizmos.color = Color.blue;

@@ -124,13 +124,13 @@ public class NavMeshMovement : MonoBehaviour, IWhippable {
 
         // Walking caps the animation blend at 0.45 and only running reaches 1; e.g. velocity 3 at
         // speed 4 gives 0.75, shown as 0.45 when not running.
-        float speed = Mathf.Clamp((_agent.velocity.magnitude / _agent.speed), 0, _agent.speed > _baseSpeed ? 1f : 0.45f);
+        float speed = Mathf.Clamp((_agent.velocity.magnitude / _agent.speed), 0, (_running || _panicking) ? 1f : 0.45f);
         _animator.SetFloat("MoveSpeed", speed, 0.1f, Time.deltaTime);
 
         if (_footstepAudioClips != null) {
             // The same ratio drives footstep timing, scaled by 0.65 when walking so steps come
             // less often than when running.
-            FootStepSound((_agent.velocity.magnitude / _agent.speed) * (_agent.speed > _baseSpeed ? 1f : 0.65f));
+            FootStepSound((_agent.velocity.magnitude / _agent.speed) * ((_running || _panicking) ? 1f : 0.65f));
         }
     }
 

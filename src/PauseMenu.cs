@@ -60,8 +60,10 @@ public class PauseMenu : MonoBehaviour {
         if (_animator != null) {
             _animator.SetTrigger("TransitionOut");
         }
-        LevelController.instance.Paused = false;
-        AudioListener.pause = false;
+        if (LevelController.instance != null) {
+            LevelController.instance.Paused = false;
+            AudioListener.pause = false;
+        }
 	}
 
 	private void Disable(){

@@ -120,6 +120,8 @@ public class PushableObject : MonoBehaviour, IClickableObject {
             if (_doorColliders.Contains(c)){
                 Instantiate(_BoxDestroyedFx, transform.position, Quaternion.identity);
                 Destroy(this.gameObject,.1f);
+                _DoorsDestroyBox = false;
+                return;
             }
         }
     }
