@@ -3,8 +3,8 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Single scene registry that parents objects under named group containers and reports membership
-/// changes to listeners.
+/// Single scene registry that keeps the named group containers grouped objects are parented under
+/// and reports membership changes to listeners.
 /// </summary>
 public class GroupManager : MonoBehaviour {
     public static GroupManager instance;
@@ -96,10 +96,6 @@ public class GroupManager : MonoBehaviour {
             _groupListDictionary[groupType] = new List<Transform>();
             Transform parent_ = CreateGroup(groupType.ToString(), _groupContainer);
             _groupParentDictionary[groupType] = parent_;
-        }
-        // An added transform with no parent goes under the group's container; a custom parent is kept.
-        if (g == GroupAction.Add && t.parent == null) {
-            t.parent = _groupParentDictionary[groupType];
         }
         if (g == GroupAction.Add && !_groupListDictionary[groupType].Contains(t)) {
             _groupListDictionary[groupType].Add(t);
