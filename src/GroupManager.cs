@@ -73,13 +73,13 @@ public class GroupManager : MonoBehaviour {
     Transform CreateGroup(string groupName, Transform parent) {
         // Reuses an existing root-level path such as "/Groups/Particles" so objects already in the
         // scene are not duplicated.
-        string path = "/" + (parent != null ? parent.name.ToString() + "/" + groupName.ToString() : groupName.ToString());
-        GameObject group_ = GameObject.Find(path);
-        if (group_ == null) {
-            group_ = new GameObject(groupName);
-            group_.transform.parent = parent;
+        string path = "/" + (parent != null ? parent.name + "/" + groupName : groupName);
+        GameObject group = GameObject.Find(path);
+        if (group == null) {
+            group = new GameObject(groupName);
+            group.transform.parent = parent;
         }
-        return group_.transform;
+        return group.transform;
     }
 
     private void InitialUpdate() {
@@ -91,15 +91,14 @@ public class GroupManager : MonoBehaviour {
 
     }
 
-    public void UpdateGroup(GroupType groupType, GroupAction g, Transform t) {
+    public void UpdateGroup(GroupType groupType, GroupAction action, Transform t) {
         if (!_groupListDictionary.ContainsKey(groupType)) {
             _groupListDictionary[groupType] = new List<Transform>();
-            Transform parent_ = CreateGroup(groupType.ToString(), _groupContainer);
-            _groupParentDictionary[groupType] = parent_;
+            _groupParentDictionary[groupType] = CreateGroup(groupType.ToString(), _groupContainer);
         }
-        if (g == GroupAction.Add && !_groupListDictionary[groupType].Contains(t)) {
+        if (action == GroupAction.Add && !_groupListDictionary[groupType].Contains(t)) {
             _groupListDictionary[groupType].Add(t);
-        } else if (g == GroupAction.Remove && _groupListDictionary[groupType].Contains(t)) {
+        } else if (action == GroupAction.Remove && _groupListDictionary[groupType].Contains(t)) {
             _groupListDictionary[groupType].Remove(t);
         } else {
             // Duplicate adds and removes of absent entries change nothing and raise no event.
@@ -112,7 +111,7 @@ public class GroupManager : MonoBehaviour {
 
         // Removing a Mini also lowers the player's score count, including removals caused by
         // destruction.
-        if(g == GroupAction.Remove && groupType == GroupType.Mini) {
+        if(action == GroupAction.Remove && groupType == GroupType.Mini) {
             PlayerScore.instance.RemoveMini();
         }
 
