@@ -176,9 +176,9 @@ public class NavMeshMovement : MonoBehaviour, IWhippable {
     /// </summary>
     public NavMeshPathStatus CheckPath(Vector3 pos) {
         if (_agent.isActiveAndEnabled) {
-            NavMeshPath _path = new NavMeshPath();
-            _agent.CalculatePath(pos, _path);
-            return _path.status;
+            NavMeshPath path = new NavMeshPath();
+            _agent.CalculatePath(pos, path);
+            return path.status;
         }
 
         return NavMeshPathStatus.PathInvalid;
@@ -392,10 +392,10 @@ public class NavMeshMovement : MonoBehaviour, IWhippable {
         }
 
         RaycastHit hit;
-        Vector3 _offset = new Vector3(0, 0.3f, 0);
+        Vector3 offset = new Vector3(0, 0.3f, 0);
         // Both ends are raised 0.3 so the line clears small ground bumps; hitting nothing or the
         // target itself counts as sight.
-        Physics.Linecast(transform.position + _offset, n.transform.position + _offset, out hit, _lineOfSightLayerMask);
+        Physics.Linecast(transform.position + offset, n.transform.position + offset, out hit, _lineOfSightLayerMask);
         if (hit.collider == null || hit.collider.transform == n.transform) {
             n.lastSightedTime = Time.time + n.lastSightedTimeOut;
             n.hasLineOfSight = NavCheckDebug.Yeah;
