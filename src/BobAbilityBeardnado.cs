@@ -128,7 +128,7 @@ public class BobAbilityBeardnado : PlayerAbility {
 		do{
 			// Scaling Y by 0 keeps the offset horizontal; its length ranges from 0 to _spread.
 			to = gameObject.transform.position+Vector3.Scale(Random.onUnitSphere,new Vector3(_spread,0f,_spread));
-			if(NavMesh.SamplePosition(to,out navMeshHit,_spread*2.0f,-1)){
+			if(NavMesh.SamplePosition(to,out navMeshHit,_spread*2.0f,NavMesh.AllAreas)){
 				to = navMeshHit.position;
 				from = gameObject.transform.position;
 				found = IsReachable(to,from);
