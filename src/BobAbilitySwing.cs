@@ -58,13 +58,13 @@ public class BobAbilitySwing : PlayerAbilityAim {
 	public override void StopAiming (){
 		_targetPosition = _cursor.transform.position;
         _movement.FreezeNavigation(true);
-        Vector3 arcTarget = (base.transform.position + (_targetPosition - base.transform.position) / 2f);
+        Vector3 arcTarget = (transform.position + (_targetPosition - transform.position) / 2f);
         // The arc peaks at 6 plus a fifth of the distance: a 20 unit throw peaks at y=10, midway
         // along.
-        arcTarget.y = 6 + (Vector3.Distance(base.transform.position,_targetPosition) /  5);
+        arcTarget.y = 6 + (Vector3.Distance(transform.position,_targetPosition) /  5);
         Vector3 [] arcPath = new [] {
             arcTarget, _targetPosition };
-		iTween.MoveTo(base.gameObject,
+		iTween.MoveTo(gameObject,
         iTween.Hash(
             "path", arcPath,
             "speed", _throwSpeed, 

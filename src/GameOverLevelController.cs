@@ -54,7 +54,7 @@ public class GameOverLevelController : MonoBehaviour {
             // Random.Range with ints excludes the upper bound, so only the second and third
             // DanceType values are chosen.
             var d = (DanceType)System.Enum.GetValues(typeof(DanceType)).GetValue(UnityEngine.Random.Range(1, 3));
-            mini.gameObject.GetComponent<MiniManiaDance>().StartDance(d, t, null, true, false, 30f);
+            mini.GetComponent<MiniManiaDance>().StartDance(d, t, null, true, false, 30f);
             yield return new WaitForSeconds(UnityEngine.Random.Range(0.1f, 1f));
         }
 

@@ -85,8 +85,7 @@ public class PushableObject : MonoBehaviour, IClickableObject {
         if (_DoorsDestroyBox){
             // Door colliders are collected once at Start, so doors spawned later cannot crush the
             // box.
-            Door[] tempDoors = FindObjectsOfType<Door>()as Door[];
-            foreach (Door door in tempDoors){
+            foreach (Door door in FindObjectsOfType<Door>()){
                 _doorColliders.Add(door.gameObject.GetComponent<Collider>());
             }
         }
@@ -155,7 +154,7 @@ public class PushableObject : MonoBehaviour, IClickableObject {
 	}
 
 	public void OnClick(GameObject player){
-		PushPoint pushPoint = NearestPushPosition(player.gameObject.transform.position);
+		PushPoint pushPoint = NearestPushPosition(player.transform.position);
 		if (pushPoint != null) {
 			var playerPush = player.GetComponent<PlayerPush>();
 			playerPush.Activate(this, pushPoint.anchorPosition);

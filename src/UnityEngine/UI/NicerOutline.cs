@@ -114,7 +114,7 @@ namespace UnityEngine.UI
       // With best fit on, the distance shrinks with the chosen font size; size 29 of max 30 gives
       // 29/29 = 1.
       if (text != null && text.resizeTextForBestFit)
-        resizeFactor = (float) text.cachedTextGenerator.fontSizeUsedForBestFit / (float) (text.resizeTextMaxSize - 1);
+        resizeFactor = (float) text.cachedTextGenerator.fontSizeUsedForBestFit / (text.resizeTextMaxSize - 1);
 
       float resizedEffectDistanceX = effectDistance.x * resizeFactor;
       float resizedEffectDistanceY = effectDistance.y * resizeFactor;
