@@ -122,8 +122,8 @@ namespace UnityEngine.UI
       var start = 0;
       var end = verts.Count;
 
-      // Every pass copies the whole current list, so the vertex count doubles eight times, 256
-      // times the input.
+      // Each pass turns the copy that the pass before appended into a shadow and appends a fresh
+      // copy, so eight shadows lie under the original: nine times the input.
       ApplyShadow(verts, effectColor, start, verts.Count, resizedEffectDistanceX, resizedEffectDistanceY);
       start = end;
       end = verts.Count;
